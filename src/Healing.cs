@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class Healing : MonoBehaviour
+{
+    public bool healed;
+
+    public void NetworkHealed()
+    {
+        healed = true;
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class PhysicsEffects : MonoBehaviour
+{
+    public float taseMultiplier;
+
+    public void Tase(float multiplier)
+    {
+        taseMultiplier = multiplier;
+    }
+}

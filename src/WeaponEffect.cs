@@ -1,0 +1,8 @@
+namespace Landfall.Network
+{
+    public enum WeaponEffect : byte
+    {
+        Tase,
+        Skydiving
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the engine's Camera; nothing is rendered.
+namespace UnityEngine
+{
+    public class Camera : Behaviour
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the engine's post-processing stack on a camera.
+namespace UnityEngine.PostProcessing
+{
+    public class PostProcessingBehaviour : MonoBehaviour
+    {
+    }
+}

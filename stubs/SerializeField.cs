@@ -1,0 +1,10 @@
+// Stands in for the engine's SerializeField attribute.
+using System;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Field)]
+    public class SerializeField : Attribute
+    {
+    }
+}
