@@ -69,7 +69,7 @@ public class NetworkPlayerJobTests : MatchTest
         Assert.Single(Sent("SendCarUpdate"));
         Assert.Equal(2, Sent("SendPassangerUpdate").Count);
 
-        local.Sit(null, SeatAction.GetOut, new Vector3(), new Quaternion());
+        local.Sit(driverSeat, SeatAction.GetOut, new Vector3(), new Quaternion());
         Assert.Null(local.GetComponent<Sitting>().seat);
     }
 
@@ -112,10 +112,13 @@ public class NetworkPlayerJobTests : MatchTest
     {
         GameObject remote = Join(1, false);
         TABGPlayerClient client = Handler.GetPlayer(1);
-        client.UpdatePlayer(new Vector3(2, 1, 0), new Vector2(0, 90), new Vector3(1, 0, 0), 0b0000_0101, true);
+        client.UpdatePlayer(new Vector3(2, 1, 0), new Vector2(20, 90), new Vector3(1, 0, 0), 0b0000_0101, true);
         Frames(1);
 
         Assert.Equal(new Vector3(1, 0.25f, 0), Part<Hip>(remote).transform.position);
+        Vector3 received = remote.transform.FindChildRecursively("SpectateHaxRotator").eulerAngles;
+        Assert.Equal(20, received.x, 2);
+        Assert.Equal(90, received.y, 2);
         float yaw = Part<RotateByMouseInput>(remote).transform.eulerAngles.y;
         Assert.InRange(yaw, 1, 89);
         InputHandler input = remote.GetComponent<InputHandler>();
@@ -282,13 +285,17 @@ public class NetworkPlayerJobTests : MatchTest
         GameObject remote = Join(1, false);
         remote.GetComponent<NetworkPlayer>().ChangeWeapons(5, 6, -1, 2, new[] { 8, -1, -1, -1, -1, -1 });
         remote.GetComponent<NetworkPlayer>().UpdateFireState(FiringMode.Semi, null);
+        remote.GetComponent<NetworkPlayer>().UpdateFireState(FiringMode.FullAutoStart, null);
+        Frames(2);
+        remote.GetComponent<NetworkPlayer>().UpdateFireState(FiringMode.FullAutoStop, null);
+        Frames(1);
         Inventory inventory = remote.GetComponent<Player>().m_inventory;
         int[] attached;
         inventory.GetAllAttatchedSlots(Pickup.EquipSlots.WeaponSlot01, out attached);
         Assert.Equal(new[] { 8 }, attached);
         Assert.Null(inventory.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot03));
         Assert.Equal(6, Handler.GetPlayer(1).HeldItemIndex);
-        Assert.Equal(29, remote.GetComponent<WeaponHandler>().rightWeapon.gun.bullets);
+        Assert.Equal(27, remote.GetComponent<WeaponHandler>().rightWeapon.gun.bullets);
         Assert.Equal(2, sent.Count);
     }
 
