@@ -73,6 +73,7 @@ namespace Landfall.Network
 
         private bool m_IsCurrentlyFullAuto;
         private int m_AmmoWhenStartedFullAuto;
+        private Gun m_FullAutoGun;
 
         [SerializeField] private int m_chunkX;
         [SerializeField] private int m_chunkY;
@@ -349,9 +350,9 @@ namespace Landfall.Network
             bool flag2 = networkFlags.IsBitSet(1);
             bool flag3 = networkFlags.IsBitSet(2);
             bool flag4 = networkFlags.IsBitSet(3);
-            bool jumpFlag = networkFlags.IsBitSet(4);
-            bool crouch = networkFlags.IsBitSet(5);
-            bool prone = networkFlags.IsBitSet(6);
+            bool jumpFlag = networkFlags.IsBitSet(7);
+            bool crouch = networkFlags.IsBitSet(4);
+            bool prone = networkFlags.IsBitSet(5);
 
             m_InputHandler.SetMovementFlags(isWalkingForward: flag1,
                 isWalkingBackwards: flag2, isStrafing: flag3, wantToSprint: flag4, wantsToJump: jumpFlag, isCrouching: crouch, isProne: prone);
@@ -542,6 +543,7 @@ namespace Landfall.Network
                 Vector2 rot = new Vector2(m_Yrot.rotation.eulerAngles.x, m_Xrot.rotation.eulerAngles.y);
                 m_NetworkManager.SendPassangerUpdate(rot);
                 HandleShooting();
+                ResetCounter();
                 return;
             }
             else //This is the default send update; the player is either standing in the world, or sliding, or walking (but not inside a vehicle)
@@ -678,7 +680,8 @@ namespace Landfall.Network
                         m_IsCurrentlyFullAuto = true;
                         // If the magazine shows 29 when firing starts, 30 is stored. Releasing at
                         // 20 then reports 30 - 20 = 10 rounds.
-                        m_AmmoWhenStartedFullAuto = m_Weaponhandler.rightWeapon.gun.bullets + 1;
+                        m_FullAutoGun = m_Weaponhandler.rightWeapon.gun;
+                        m_AmmoWhenStartedFullAuto = m_FullAutoGun.bullets + 1;
                     }
                 }
                 else if (shootUpdate.WeaponType == WeaponType.Melee)
@@ -690,7 +693,7 @@ namespace Landfall.Network
             {
                 if (m_IsCurrentlyFullAuto && !m_InputHandler.IsHoldingFire)
                 {
-                    int ammoToNow = m_Weaponhandler.rightWeapon.gun.bullets;
+                    int ammoToNow = m_FullAutoGun.bullets;
 
                     // BitConverter writes the int as 4 bytes in the machine's byte order.
                     byte[] val = BitConverter.GetBytes(m_AmmoWhenStartedFullAuto - ammoToNow);

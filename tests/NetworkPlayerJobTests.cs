@@ -65,7 +65,7 @@ public class NetworkPlayerJobTests : MatchTest
         Assert.Empty(Sent("SendPlayerUpdate"));
 
         local.Sit(Seat(car, false), SeatAction.GetIn, new Vector3(), new Quaternion());
-        Frames(1);
+        Frames(2, 0.03f);
         Assert.Single(Sent("SendCarUpdate"));
         Assert.Equal(2, Sent("SendPassangerUpdate").Count);
 
@@ -90,9 +90,9 @@ public class NetworkPlayerJobTests : MatchTest
         gun.GetComponent<Gun>().currentFireMode = 2;
         input.IsHoldingFire = true;
         Frames(3);
+        local.GetComponent<NetworkPlayer>().PickupWeapon(Melee(), 1);
         input.IsHoldingFire = false;
         Frames(2);
-        local.GetComponent<NetworkPlayer>().PickupWeapon(Melee(), 1);
         input.Fire(null);
         Frames(1);
 
@@ -112,7 +112,7 @@ public class NetworkPlayerJobTests : MatchTest
     {
         GameObject remote = Join(1, false);
         TABGPlayerClient client = Handler.GetPlayer(1);
-        client.UpdatePlayer(new Vector3(2, 1, 0), new Vector2(20, 90), new Vector3(1, 0, 0), 0b0000_0101, true);
+        client.UpdatePlayer(new Vector3(2, 1, 0), new Vector2(20, 90), new Vector3(1, 0, 0), 0b1001_0101, true);
         Frames(1);
 
         Assert.Equal(new Vector3(1, 0.25f, 0), Part<Hip>(remote).transform.position);
@@ -123,6 +123,7 @@ public class NetworkPlayerJobTests : MatchTest
         Assert.InRange(yaw, 1, 89);
         InputHandler input = remote.GetComponent<InputHandler>();
         Assert.True(input.isWalkingForward && input.isStrafing && !input.isWalkingBackward);
+        Assert.True(input.isCrouching && input.DidJump && !input.isProne);
         Assert.Equal(new Vector3(1, 0, 0), input.inputMovementDirection);
         Assert.False(input.IsADS);
 
