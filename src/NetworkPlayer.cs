@@ -146,9 +146,9 @@ namespace Landfall.Network
 
             for (byte i = 0; i < count; i++)
             {
-                Rigidbody rigidbody1 = rigidbodies[i];
-                rigidbody1.gameObject.FetchComponent<RigidBodyIndex>().Init(i);
-                m_Rigidbodies[i] = rigidbody1;
+                Rigidbody rigidbody = rigidbodies[i];
+                rigidbody.gameObject.FetchComponent<RigidBodyIndex>().Init(i);
+                m_Rigidbodies[i] = rigidbody;
             }
         }
 
@@ -328,10 +328,10 @@ namespace Landfall.Network
             }
 
             //Update where the hip should go
-            Vector3 v1 = Vector3.Lerp(m_Hip.position, m_Player.PlayerPosition, Time.deltaTime * m_LerpSpeedXZ);
-            Vector3 v2 = Vector3.Lerp(m_Hip.position, m_Player.PlayerPosition, Time.deltaTime * m_LerpSpeedY);
+            Vector3 stepXZ = Vector3.Lerp(m_Hip.position, m_Player.PlayerPosition, Time.deltaTime * m_LerpSpeedXZ);
+            Vector3 stepY = Vector3.Lerp(m_Hip.position, m_Player.PlayerPosition, Time.deltaTime * m_LerpSpeedY);
 
-            Vector3 dir = new Vector3(v1.x, v2.y, v1.z) - m_Hip.position;
+            Vector3 dir = new Vector3(stepXZ.x, stepY.y, stepXZ.z) - m_Hip.position;
 
             // Every rigidbody is shifted by the same offset so the ragdoll keeps its shape. In
             // simulation a downed body is left where it is.
@@ -346,16 +346,16 @@ namespace Landfall.Network
             //Check every movement input flag
             byte networkFlags = m_Player.MovementType;
 
-            bool flag1 = networkFlags.IsBitSet(0);
-            bool flag2 = networkFlags.IsBitSet(1);
-            bool flag3 = networkFlags.IsBitSet(2);
-            bool flag4 = networkFlags.IsBitSet(3);
+            bool walkingForward = networkFlags.IsBitSet(0);
+            bool walkingBackwards = networkFlags.IsBitSet(1);
+            bool strafing = networkFlags.IsBitSet(2);
+            bool sprinting = networkFlags.IsBitSet(3);
             bool jumpFlag = networkFlags.IsBitSet(7);
             bool crouch = networkFlags.IsBitSet(4);
             bool prone = networkFlags.IsBitSet(5);
 
-            m_InputHandler.SetMovementFlags(isWalkingForward: flag1,
-                isWalkingBackwards: flag2, isStrafing: flag3, wantToSprint: flag4, wantsToJump: jumpFlag, isCrouching: crouch, isProne: prone);
+            m_InputHandler.SetMovementFlags(isWalkingForward: walkingForward,
+                isWalkingBackwards: walkingBackwards, isStrafing: strafing, wantToSprint: sprinting, wantsToJump: jumpFlag, isCrouching: crouch, isProne: prone);
 
             Vector3 newDirection = m_Player.MovementDirection;
             m_InputHandler.ChangeMovementVector(newDirection);
@@ -661,14 +661,14 @@ namespace Landfall.Network
                             }
                         }
 
-                        FiringMode mo = FiringMode.Semi;
+                        FiringMode firingMode = FiringMode.Semi;
 
                         if (shootUpdate.HasDirection)
                         {
-                            mo |= FiringMode.ContainsDirection;
+                            firingMode |= FiringMode.ContainsDirection;
                         }
 
-                        m_NetworkManager.SendPlayerFireUpdate(mo, value);
+                        m_NetworkManager.SendPlayerFireUpdate(firingMode, value);
                     }
                     else if (mode == 1) //Burst
                     {
@@ -1112,8 +1112,8 @@ namespace Landfall.Network
             Debug.Log("Losing control of local player");
             m_ControlObject.ChangeVisualControl(visualControl: false);
             m_ControlObject.ChangeControl(false);
-            var oh = GetComponent<Player>();
-            if (oh) Destroy(oh);
+            var player = GetComponent<Player>();
+            if (player) Destroy(player);
             if (m_PlayerDeath) Destroy(m_PlayerDeath);
             Destroy(this);
         }

@@ -58,9 +58,9 @@ public class NetworkPlayerJobTests : MatchTest
 
         Assert.Equal(new object[] { driverSeat, SeatAction.GetIn }, Sent("ClientRequestSeat").Single());
         Assert.Same(driverSeat, local.GetComponent<Sitting>().seat);
-        object[] car1 = Sent("SendCarUpdate").Single();
-        Assert.Equal(new Vector3(5, 0, 5), car1[0]);
-        Assert.Equal(CarDrivingState.TokyoDrift | CarDrivingState.Honking, car1[3]);
+        object[] carUpdate = Sent("SendCarUpdate").Single();
+        Assert.Equal(new Vector3(5, 0, 5), carUpdate[0]);
+        Assert.Equal(CarDrivingState.TokyoDrift | CarDrivingState.Honking, carUpdate[3]);
         Assert.Single(Sent("SendPassangerUpdate"));
         Assert.Empty(Sent("SendPlayerUpdate"));
 
