@@ -222,8 +222,7 @@ namespace Landfall.Network
         {
             if (effect is Taser)
             {
-                WeaponEffect w = WeaponEffect.Tase;
-                m_NetworkManager.ClientDoEffect(m_Index, w, multiplier);
+                m_NetworkManager.ClientDoEffect(m_Index, WeaponEffect.Tase, multiplier);
             }
         }
 
@@ -287,7 +286,6 @@ namespace Landfall.Network
 
         private void OnSimulatedDamaged(Vector3 dir, ForceWrapper wrapper, byte specificAttacker)
         {
-            float health = m_PlayerDeath.health;
         }
 
         /// <summary>
@@ -357,15 +355,13 @@ namespace Landfall.Network
             m_InputHandler.SetMovementFlags(isWalkingForward: walkingForward,
                 isWalkingBackwards: walkingBackwards, isStrafing: strafing, wantToSprint: sprinting, wantsToJump: jumpFlag, isCrouching: crouch, isProne: prone);
 
-            Vector3 newDirection = m_Player.MovementDirection;
-            m_InputHandler.ChangeMovementVector(newDirection);
+            m_InputHandler.ChangeMovementVector(m_Player.MovementDirection);
 
             // Aiming state is applied only to the player being spectated, where it is visible from
             // that player's camera.
             if (m_IsSpectatingThis)
             {
-                bool isADS = m_Player.IsADS;
-                m_InputHandler.ChangeADSState(isADS);
+                m_InputHandler.ChangeADSState(m_Player.IsADS);
             }
         }
 
@@ -846,8 +842,7 @@ namespace Landfall.Network
             }
 
             //Set the health value
-            float newHealth = m_Player.Health;
-            m_PlayerDeath.AssignNewHealth(newHealth);
+            m_PlayerDeath.AssignNewHealth(m_Player.Health);
         }
 
         /// <summary>
@@ -935,15 +930,12 @@ namespace Landfall.Network
 
         public void StartReviving(TABGPlayerClient revivedPlayer, byte startHealth)
         {
-            float h = startHealth;
-            Transform hip = revivedPlayer.PlayerHip;
-            m_Resurection.NetworkStartRessing(hip, h);
+            m_Resurection.NetworkStartRessing(revivedPlayer.PlayerHip, startHealth);
         }
 
         public void FinishedReviving(TABGPlayerClient revivedPlayer)
         {
-            GameObject p = revivedPlayer.PlayerObject;
-            m_Resurection.NetworkFinishedRessing(p);
+            m_Resurection.NetworkFinishedRessing(revivedPlayer.PlayerObject);
         }
 
         public void GetRevived()
@@ -1044,8 +1036,7 @@ namespace Landfall.Network
 
         public void StartBeingRevived(byte health)
         {
-            float h = health;
-            m_Resurection.NetworkStartBeingRessed(h);
+            m_Resurection.NetworkStartBeingRessed(health);
         }
 
         /// <summary>
