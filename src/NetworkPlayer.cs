@@ -37,7 +37,6 @@ namespace Landfall.Network
         private TABGPlayerClient m_Player;
         private byte m_Index;
         private HasControl m_ControlObject;
-        private InteractionHandler m_PickupHandler;
         private InputHandler m_InputHandler;
         private PlayerDeath m_PlayerDeath;
         private Resurection m_Resurection;
@@ -110,7 +109,6 @@ namespace Landfall.Network
             m_Xrot = GetComponentInChildren<RotateByMouseInput>().transform;
             m_Camera = GetComponentInChildren<PlayerCamera>(true).transform;
             m_SpectateHaxRotator = transform.FindChildRecursively("SpectateHaxRotator");
-            m_PickupHandler = GetComponent<InteractionHandler>();
             m_InputHandler = GetComponent<InputHandler>();
             m_PlayerDeath = GetComponent<PlayerDeath>();
             m_Sitting = GetComponent<Sitting>();
@@ -432,7 +430,7 @@ namespace Landfall.Network
 
         public void PickupWeapon(Pickup gun, byte slot)
         {
-            m_PickupHandler.PickUp(gun, true, (Pickup.EquipSlots)slot, -1);
+            m_InteractionHandler.PickUp(gun, true, (Pickup.EquipSlots)slot, -1);
         }
 
         /// <summary>
