@@ -537,8 +537,6 @@ namespace Landfall.Network
                 Vector2 rot = new Vector2(m_Yrot.rotation.eulerAngles.x, m_Xrot.rotation.eulerAngles.y);
                 m_NetworkManager.SendPassangerUpdate(rot);
                 HandleShooting();
-                ResetCounter();
-                return;
             }
             else //This is the default send update; the player is either standing in the world, or sliding, or walking (but not inside a vehicle)
             {
